@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SetOffObject : MonoBehaviour
+{
+    public void OFfff()
+    {
+        MainSceneUI.Instance.SetMainChr();
+        CrossMarketingManager.crossmarketingOn = false;
+        gameObject.SetActive(false);
+    }
+}
