@@ -952,7 +952,7 @@ public class GridManager : MonoBehaviour
             }
             else
             {
-                SpawnSavedItem((int)json.GetNumber("currentXPos" + i), (int)json.GetNumber("currentYPos" + i), (int)json.GetNumber("mytype" + i), (int)json.GetNumber("myitemtype" + i));
+                SpawnSavedItem((int)json.GetNumber("currentXPos" + i), (int)json.GetNumber("currentYPos" + i), ((int)json.GetNumber("myitemtype" + i) + 1) % 3, (int)json.GetNumber("mytype" + i));
             }
             yield return null;
 
