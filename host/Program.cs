@@ -153,6 +153,7 @@ public static class Host
             view.AppendLine("character: " + (main.currentChrObj != null ? main.currentChrObj.name : "none") + " (chosen " + GameManager.CharacterNum + ")");
             view.AppendLine("dancers: " + main.CountTxt.text + ", shown " + Shown(main.mainDancers));
             view.AppendLine("button: " + (main.fbOrrate[0].activeSelf ? "FBBtn" : "RateBtn"));
+            view.AppendLine("cross-marketing image: " + (GameObject.Find("CrossMarketing").GetComponent<CrossMarketingManager>().img.texture != null ? "loaded" : "none"));
         }
         if (Engine.sceneName == "Game" && GameManager.Instance != null)
         {
@@ -162,7 +163,14 @@ public static class Host
             {
                 view.AppendLine("player: column " + Mathf.RoundToInt(pc.transform.position.x) + ", held " + pc.currentBalls.Count + " \"" + pc.currentBallsTxt.text + "\", character " + pc.playerMesh.material.name);
             }
+            int arrows = 0;
+            foreach (Transform arrow in ArrowManager.Instance.ArrowBody)
+            {
+                arrows += arrow.gameObject.activeSelf ? 1 : 0;
+            }
+            view.AppendLine("arrows: " + arrows + " free cells shown, " + ArrowManager.Instance.sprites[0].sprite.name);
             view.AppendLine("score: " + GameScoreText.Instance.txtObj.text + " | " + GameManager.Instance.TOPText.text.Replace("\n", " ") + " | combo: " + GameScoreText.Instance.comTxt.text.Replace("\n", " "));
+            view.AppendLine("settings: " + GameManager.Instance.bgmbtn.sprite.name + ", " + GameManager.Instance.sfxbtn.sprite.name);
             view.AppendLine("emblems: " + Count(EmblemManager.levelperAmblem) + " lit this game, " + Count(GameManager.GotEmblems) + " won");
             if (OpenPanels().Contains("GameOver Panel"))
             {

@@ -108,7 +108,7 @@ namespace UnityEngine
             c.gameObject = this;
             c.name = name;
             components.Add(c);
-            if (!Engine.building && !isPrefab && activeInHierarchy && c is MonoBehaviour)
+            if (c is MonoBehaviour && !Engine.building && !isPrefab && activeInHierarchy)
             {
                 Engine.AwakeOne((MonoBehaviour)(object)c);
             }

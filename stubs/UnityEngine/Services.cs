@@ -166,8 +166,6 @@ namespace UnityEngine
     /// <summary>A real HTTP request, done at once in the constructor so that it is finished in the same frame.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-
         public byte[] bytes = new byte[0];
         public string error;
 
@@ -209,6 +207,7 @@ namespace UnityEngine
             {
                 HttpRequestMessage request = new HttpRequestMessage(method, url);
                 request.Content = content;
+                using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
                 using (HttpResponseMessage response = client.SendAsync(request).GetAwaiter().GetResult())
                 {
                     bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
