@@ -47,7 +47,7 @@ namespace GooglePlayGames
 
     public class PlayGamesPlatform : ISocialPlatform
     {
-        public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
+        public static PlayGamesPlatform Instance { get; private set; } = new PlayGamesPlatform();
 
         readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 

@@ -40,7 +40,7 @@ public static class SupersonicEvents
 
 public class Supersonic
 {
-    public static Supersonic Agent { get; } = new Supersonic();
+    public static Supersonic Agent { get; private set; } = new Supersonic();
 
     bool available;
 

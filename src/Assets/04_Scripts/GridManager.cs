@@ -918,8 +918,7 @@ public class GridManager : MonoBehaviour
     {
         if (a.currentXPos == b.currentXPos)
         {
-            Instance.clusterballs.Sort(CompareByGradeY);
-            return 0;
+            return CompareByGradeY(a, b);
         }
         else if (a.currentXPos > b.currentXPos)
         {
