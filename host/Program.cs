@@ -171,6 +171,8 @@ public static class Host
             view.AppendLine("arrows: " + arrows + " free cells shown, " + ArrowManager.Instance.sprites[0].sprite.name);
             view.AppendLine("score: " + GameScoreText.Instance.txtObj.text + " | " + GameManager.Instance.TOPText.text.Replace("\n", " ") + " | combo: " + GameScoreText.Instance.comTxt.text.Replace("\n", " "));
             view.AppendLine("settings: " + GameManager.Instance.bgmbtn.sprite.name + ", " + GameManager.Instance.sfxbtn.sprite.name);
+            GameObject popText = GameObject.Find("Pop Text");
+            view.AppendLine("pop text: " + (popText != null ? popText.GetComponent<Text>().text : "gone"));
             view.AppendLine("emblems: " + Count(EmblemManager.levelperAmblem) + " lit this game, " + Count(GameManager.GotEmblems) + " won");
             if (OpenPanels().Contains("GameOver Panel"))
             {
