@@ -126,7 +126,6 @@ namespace UnityEngine
 
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool isPlaying;
 
         public void Play()
