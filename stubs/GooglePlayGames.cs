@@ -27,16 +27,6 @@ namespace GooglePlayGames
     {
         public bool authenticated { get; private set; }
 
-        public string userName
-        {
-            get { return "LocalPlayer"; }
-        }
-
-        public string id
-        {
-            get { return "local"; }
-        }
-
         public void Authenticate(Action<bool> callback)
         {
             Console.WriteLine("[PlayGames] Authenticate");
@@ -68,11 +58,6 @@ namespace GooglePlayGames
             get { return user; }
         }
 
-        public void Authenticate(ILocalUser user, Action<bool> callback)
-        {
-            user.Authenticate(callback);
-        }
-
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             Console.WriteLine("[PlayGames] ReportScore " + score + " " + board);
@@ -88,11 +73,6 @@ namespace GooglePlayGames
         public void ShowAchievementsUI()
         {
             Console.WriteLine("[PlayGames] ShowAchievementsUI");
-        }
-
-        public void ShowLeaderboardUI()
-        {
-            Console.WriteLine("[PlayGames] ShowLeaderboardUI");
         }
 
         public void ShowLeaderboardUI(string boardId)

@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        public int width;
-        public int height;
     }
 
     public class Texture2D : Texture
@@ -18,21 +16,11 @@ namespace UnityEngine
 
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
 
-        /// <summary>Keeps the bytes; a PNG gives its size from the IHDR chunk.</summary>
-        public bool LoadImage(byte[] data)
+        public void LoadImage(byte[] data)
         {
             bytes = data;
-            if (data.Length >= 24 && data[12] == 'I' && data[13] == 'H' && data[14] == 'D' && data[15] == 'R')
-            {
-                width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-                height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-                return true;
-            }
-            return false;
         }
     }
 

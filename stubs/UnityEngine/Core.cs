@@ -406,8 +406,7 @@ namespace UnityEngine
 
         public static void LoadScene(string name)
         {
-            pendingScene = name;
-            pendingLoad = new AsyncOperation();
+            RequestScene(name);
             SwitchScene();
         }
 

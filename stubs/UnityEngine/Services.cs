@@ -139,11 +139,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Values[key] = value;
-            Save();
-        }
-
-        public static void Save()
-        {
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
     }
@@ -243,19 +238,9 @@ namespace UnityEngine
             Active.ReportScore(score, board, callback);
         }
 
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            Active.ReportProgress(achievementID, progress, callback);
-        }
-
         public static void ShowAchievementsUI()
         {
             Active.ShowAchievementsUI();
-        }
-
-        public static void ShowLeaderboardUI()
-        {
-            Active.ShowLeaderboardUI();
         }
     }
 }
@@ -265,8 +250,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -274,9 +257,6 @@ namespace UnityEngine.SocialPlatforms
     {
         ILocalUser localUser { get; }
         void ReportScore(long score, string board, Action<bool> callback);
-        void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void ShowAchievementsUI();
-        void ShowLeaderboardUI();
-        void Authenticate(ILocalUser user, Action<bool> callback);
     }
 }
