@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class JobTests : GameTest
@@ -22,6 +24,16 @@ public class JobTests : GameTest
         Assert.Equal("Game", Engine.sceneName);
         Assert.Equal(1, DBManager.data[0].ihavesaveddata);
         Assert.False(GameManager.FirstVisit);
+        // The Loading scene loaded once more: one of each lasting manager stays, and a video is heard once.
+        SceneManager.LoadSceneAsync("Loading");
+        Host.Run(2f);
+        Assert.Single(Engine.SceneObjects, go => go.GetComponent<DBManager>() != null);
+        Assert.Single(Engine.SceneObjects, go => go.GetComponent<ADSManager>() != null);
+        Assert.Single(Engine.SceneObjects, go => go.GetComponent<SocialPlatformManager>() != null);
+        Assert.Single(Engine.SceneObjects, go => go.GetComponent<SoundManager>() != null);
+        Assert.True(DBManager.Instance != null && ADSManager.Instance != null && SocialPlatformManager.Instance != null && SoundManager.Instance != null);
+        Play.PlayOut();
+        Assert.Single(Regex.Matches(Play.Printed(() => Play.Do("press RespawnYesBtn")), "RewardedVideoAdOpenedEvent"));
     }
 
     // J2: the chosen character bouncing, dancers "1/20", FB or rate, JoinGameUI through the loading panel to Game.

@@ -447,6 +447,7 @@ namespace UnityEngine
                 }
             }
             Broadcast("OnLevelWasLoaded", 0);
+            DestroyDue();
             load.progress = 1f;
             load.isDone = true;
         }
@@ -491,6 +492,16 @@ namespace UnityEngine
                     Call(mb, "LateUpdate");
                 }
             }
+            DestroyDue();
+            if (pendingScene != null)
+            {
+                SwitchScene();
+            }
+        }
+
+        /// <summary>The end of a frame: the objects whose Destroy time has come go.</summary>
+        static void DestroyDue()
+        {
             foreach (KeyValuePair<Object, float> pending in pendingDestroys.ToArray())
             {
                 if (pending.Value <= Time.time)
@@ -498,10 +509,6 @@ namespace UnityEngine
                     pendingDestroys.Remove(pending);
                     DestroyNow(pending.Key);
                 }
-            }
-            if (pendingScene != null)
-            {
-                SwitchScene();
             }
         }
 

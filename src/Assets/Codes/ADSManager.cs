@@ -16,7 +16,7 @@ public class ADSManager : MonoBehaviour
 	public const string admobAndroid = "YOUR_ADMOB_ANDROID_AD_UNIT_ID";
 	public GoogleAnalyticsV3 analytics;
 
-	bool created = false;
+	static bool created = false;
 
 	public static ADSManager Instance;
 
@@ -42,6 +42,7 @@ public class ADSManager : MonoBehaviour
 			created = true;
 		} else {
 			Destroy (this.gameObject);
+			return;
 		}
 		Instance = GetComponent<ADSManager> ();
 	}

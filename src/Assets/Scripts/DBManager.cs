@@ -11,7 +11,7 @@ public class DBManager : MonoBehaviour
 
 	public SimpleSQL.SimpleSQLManager dbManager;
 
-	bool created = false;
+	static bool created = false;
 
 	Ball savedball;
 
@@ -58,6 +58,7 @@ public class DBManager : MonoBehaviour
 			created = true;
 		} else {
 			Destroy (this.gameObject);
+			return;
 		}
 
 		Instance = GetComponent <DBManager> ();

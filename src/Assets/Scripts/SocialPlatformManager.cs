@@ -11,7 +11,7 @@ public class SocialPlatformManager : MonoBehaviour
     private static SocialPlatformManager SocialInstance { get { return Instance; } }
     public static SocialPlatformManager Instance;
     private static Action<bool> ql, qm;
-    private bool created = false;
+    private static bool created = false;
 
     public const string IOSLeaderBoard = "DJJelly_highscore";
     string AndroidLeaderBoard;
@@ -30,6 +30,7 @@ public class SocialPlatformManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         Instance = GetComponent<SocialPlatformManager>();

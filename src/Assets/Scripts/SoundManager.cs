@@ -27,9 +27,20 @@ public class SoundManager : MonoBehaviour
     public AudioClip jellyGet;
     public AudioClip jellyShoot;
 
+    static bool created = false;
+
     void Awake()
     {
-        DontDestroyOnLoad(this.gameObject);
+        if (!created)
+        {
+            DontDestroyOnLoad(this.gameObject);
+            created = true;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
+        }
         Instance = GetComponent<SoundManager>();
     }
 

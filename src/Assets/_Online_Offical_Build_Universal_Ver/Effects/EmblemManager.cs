@@ -47,7 +47,7 @@ public class EmblemManager : MonoBehaviour
             levelperAmblem[i] = false;
 
             Emblems[i].color = Color.black;
-            GameManager.GotEmblems[i] = returnbool((int)DBManager.emblemjson.GetNumber("emblem" + i));
+            GameManager.GotEmblems[i] = DBManager.emblemjson.GetBoolean("emblem" + i);
         }
 
         maxEmblemCount = 0;
