@@ -34,7 +34,7 @@ public class Ball : MonoBehaviour
 		Line7
 	}
 
-	#region â˜†*: .ï½¡. o(â‰§â–½â‰¦)o .ï½¡.:*â˜† Lets Chk !!!! â˜†*: .ï½¡. o(â‰§â–½â‰¦)o .ï½¡.:*â˜† 
+	#region ☆*: .｡. o(≧▽≦)o .｡.:*☆ Lets Chk !!!! ☆*: .｡. o(≧▽≦)o .｡.:*☆ 
 
 
 	public myType mytype;
@@ -98,10 +98,10 @@ public class Ball : MonoBehaviour
 		isChecked = false;
 	}
 
-	public void ShootBallMoved (float movedPos, bool yesyes)
+	public void ShootBallMoved (float movedPos, bool fromAbove)
 	{
 		Vector2 nowPos;
-		if (yesyes) {
+		if (fromAbove) {
 			nowPos = new Vector2 (0, movedPos);
 		} else {
 			nowPos = new Vector2 (0, -movedPos);
@@ -112,10 +112,10 @@ public class Ball : MonoBehaviour
 	}
 
 
-	public void LineUpBalls (float movedPos, bool yesyes)
+	public void LineUpBalls (float movedPos, bool fromAbove)
 	{
 		Vector2 nowPos;
-		if (yesyes) {
+		if (fromAbove) {
 			nowPos = new Vector2 (0, movedPos);
 		} else {
 			nowPos = new Vector2 (0, -movedPos);
@@ -166,7 +166,7 @@ public class Ball : MonoBehaviour
 
 	}
 
-	System.Collections.IEnumerator move (Vector2 nowPos)
+	IEnumerator move (Vector2 nowPos)
 	{
 		PlayerController.currentMovingObjCount++;
 		float t = 0f;
@@ -241,10 +241,10 @@ public class Ball : MonoBehaviour
 		}
 	}
 
-	public void SetJoint (bool tru)
+	public void SetJoint (bool isOn)
 	{
 		for (int i = 0; i < softObject.Joints.Count; i++) {
-			softObject.Joints [i].Collider.enabled = tru;
+			softObject.Joints [i].Collider.enabled = isOn;
 		}
 	}
 
