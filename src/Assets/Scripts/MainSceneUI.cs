@@ -71,12 +71,12 @@ public class MainSceneUI : MonoBehaviour
         }
     }
 
-    public void CharacterChoosePopup(bool tru)
+    public void CharacterChoosePopup(bool isOn)
     {
         SoundManager.Instance.ButtonPressed();
-        CharacterPanel.gameObject.SetActive(tru);
+        CharacterPanel.gameObject.SetActive(isOn);
 
-        if (tru) // SET OFF CHR
+        if (isOn) // SET OFF CHR
         {
             Destroy(currentChrObj.gameObject);
         }
@@ -262,12 +262,12 @@ public class MainSceneUI : MonoBehaviour
         ratingPanelIsOn = false;
     }
 
-    public void ShowQuitPanel(bool tru)
+    public void ShowQuitPanel(bool isOn)
     {
         SoundManager.Instance.ButtonPressed();
         DBManager.Instance.SavePlayerChrData();
-        quitPanel.SetActive(tru);
-        if (tru)
+        quitPanel.SetActive(isOn);
+        if (isOn)
         {
             CharacterPanel.gameObject.SetActive(false);
             ratingPanel.gameObject.SetActive(false);

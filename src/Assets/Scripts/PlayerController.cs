@@ -405,11 +405,11 @@ public class PlayerController : MonoBehaviour
             playerSoftObj.Joints[a].Rigidbody2D.AddForce(GameManager.vec[a], ForceMode2D.Impulse);
         }
     }
-    public void SetPlayerJoint(bool tru)
+    public void SetPlayerJoint(bool isOn)
     {
         for (int a = 0; a < playerSoftObj.Joints.Count; a++)
         {
-            playerSoftObj.Joints[a].Collider.enabled = tru;
+            playerSoftObj.Joints[a].Collider.enabled = isOn;
         }
     }
     public void SetPlayerStartInit()

@@ -361,12 +361,12 @@ public class GameManager : MonoBehaviour
       
     }
 
-    public void SetPause(bool tru)
+    public void SetPause(bool isOn)
     {
         SoundManager.Instance.ButtonPressed();
-        InGame_PausePanel.SetActive(tru);
+        InGame_PausePanel.SetActive(isOn);
 
-        if(tru == true)
+        if(isOn == true)
         {
             Time.timeScale = 0;
         }
@@ -474,12 +474,12 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void ShowQuitPanel(bool tru)
+    public void ShowQuitPanel(bool isOn)
     {
         SoundManager.Instance.ButtonPressed();
-        quitPanel.SetActive(tru);
+        quitPanel.SetActive(isOn);
 
-        if(tru == true)
+        if(isOn == true)
         {
             quitPanelIsOn = true;
             InGame_PausePanel.SetActive(false);
@@ -495,16 +495,16 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void PopupCredit(bool tru)
+    public void PopupCredit(bool isOn)
     {
         SoundManager.Instance.ButtonPressed();
-        InGame_CreditPanel.SetActive(tru);
+        InGame_CreditPanel.SetActive(isOn);
     }
 
-    public void PopupTutorial(bool tru)
+    public void PopupTutorial(bool isOn)
     {
         SoundManager.Instance.ButtonPressed();
-        InGame_TutorialPanel.SetActive(tru);
+        InGame_TutorialPanel.SetActive(isOn);
     }
 
     public void QuitGame()
