@@ -342,7 +342,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone;
-        public float progress;
     }
 
     public static class Time
@@ -448,7 +447,6 @@ namespace UnityEngine
             }
             Broadcast("OnLevelWasLoaded", 0);
             DestroyDue();
-            load.progress = 1f;
             load.isDone = true;
         }
 

@@ -98,7 +98,7 @@ public class GridManager : MonoBehaviour
 
         if (grid[x, y] == null)
         {
-            var clone = Instantiate(ball, new Vector2(x, y), Quaternion.identity) as GameObject;
+            var clone = Instantiate(ball, new Vector2(x, y), Quaternion.identity);
             itemball = clone.gameObject.GetComponent<Ball>();
             clone.transform.parent = ballParent;
             itemball.myline = (Ball.myLine)x;
@@ -115,7 +115,7 @@ public class GridManager : MonoBehaviour
         {
             if (grid[x, y] == null)
             {
-                var clone = Instantiate(ball, new Vector2(x, y), Quaternion.identity) as GameObject;
+                var clone = Instantiate(ball, new Vector2(x, y), Quaternion.identity);
                 itemball = clone.gameObject.GetComponent<Ball>();
                 clone.transform.parent = ballParent;
                 itemball.myline = (Ball.myLine)x;
@@ -154,7 +154,7 @@ public class GridManager : MonoBehaviour
 
         for (int i = 0; i < gridWidth; i++)
         {
-            var clone = Instantiate(returnRanBall().gameObject, new Vector2(i, maxTop), Quaternion.identity) as GameObject;
+            var clone = Instantiate(returnRanBall().gameObject, new Vector2(i, maxTop), Quaternion.identity);
             itemball = clone.gameObject.GetComponent<Ball>();
             clone.transform.parent = ballParent;
             itemball.myline = (Ball.myLine)i;
@@ -764,7 +764,7 @@ public class GridManager : MonoBehaviour
 
         if (grid[x, y] == null && y >= 1)
         {
-            var clone = Instantiate(returnItemBall(type, Count).gameObject, new Vector2(x, y), Quaternion.identity) as GameObject;
+            var clone = Instantiate(returnItemBall(type, Count).gameObject, new Vector2(x, y), Quaternion.identity);
             ParticleManager.Instance.ItemJellySpawnParticle(new Vector2(x, y), clone.gameObject);
             itemball = clone.gameObject.GetComponent<Ball>();
             clone.transform.parent = ballParent;
@@ -787,7 +787,7 @@ public class GridManager : MonoBehaviour
         {
             if (grid[x, y] == null)
             {
-                var clone = Instantiate(returnItemBall(type, Count).gameObject, new Vector2(x, y), Quaternion.identity) as GameObject;
+                var clone = Instantiate(returnItemBall(type, Count).gameObject, new Vector2(x, y), Quaternion.identity);
                 ParticleManager.Instance.ItemJellySpawnParticle(new Vector2(x, y), clone.gameObject);
                 itemball = clone.gameObject.GetComponent<Ball>();
                 clone.transform.parent = ballParent;
@@ -855,7 +855,6 @@ public class GridManager : MonoBehaviour
 
     public void RespawnInit()
     {
-        int gameOverline = Instance.maxBottom + 3;
         List<GameObject> objList = new List<GameObject>();
         for (int i = 0; i < spawnedBalls.Count; i++)
         {
@@ -933,15 +932,14 @@ public class GridManager : MonoBehaviour
     public void SetSavedBallDatas()
     {
         GameManager.Score = DBManager.data[0].savedcurrentscore;
-        GameScoreText.Instance.txtObj.text = string.Empty + GameManager.Score;
+        GameScoreText.Instance.txtObj.text = GameManager.Score.ToString();
         EmblemManager.Instance.SetSavedEmblem();
         DBManager.Instance.balldatas = new DBManager.SBD[DBManager.data[0].savedballcount];
         StartCoroutine(SetSavedBallDatasCoroutine());
     }
     IEnumerator SetSavedBallDatasCoroutine()
     {
-        JSONObject json = new JSONObject();
-        json = JSONObject.Parse(DBManager.data[0].savedballsdatas.ToString());
+        JSONObject json = JSONObject.Parse(DBManager.data[0].savedballsdatas.ToString());
 
         for (int i = 0; i < DBManager.Instance.balldatas.Length; i++)
         {

@@ -191,7 +191,6 @@ public class ADSManager : MonoBehaviour
 
 	void VideoAvailabilityChangedEvent (bool available)
 	{
-		bool isVideoAvailable = available;
 
 	
 	}

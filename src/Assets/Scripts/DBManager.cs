@@ -151,7 +151,6 @@ public class DBManager : MonoBehaviour
 			ResetAndSaveGamePlayerData ();
 		}
 
-		int savedBallCount = data [0].savedballcount;
 
 		EmblemManager.maxEmblemCount = data [0].maxemblemcount;
 

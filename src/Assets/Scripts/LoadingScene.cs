@@ -31,8 +31,6 @@ public class LoadingScene : MonoBehaviour
 
         while (!async.isDone)
         {
-            float progress = async.progress * 100;
-            int rount = Mathf.RoundToInt(progress);
             yield return true;
         }
     }

@@ -128,8 +128,6 @@ public class MainSceneUI : MonoBehaviour
 
         while (!async.isDone)
         {
-            float progress = async.progress * 100;
-            int rount = Mathf.RoundToInt(progress);
 
             yield return true;
         }
@@ -140,14 +138,12 @@ public class MainSceneUI : MonoBehaviour
     {
         if (currentChrObj == null)
         {
-            GameObject temp = Instantiate(chrs().gameObject, spawnPos, Quaternion.identity) as GameObject;
-            currentChrObj = temp;
+            currentChrObj = Instantiate(chrs().gameObject, spawnPos, Quaternion.identity);
         }
         else
         {
             Destroy(currentChrObj.gameObject);
-            GameObject temp = Instantiate(chrs().gameObject, spawnPos, Quaternion.identity) as GameObject;
-            currentChrObj = temp;
+            currentChrObj = Instantiate(chrs().gameObject, spawnPos, Quaternion.identity);
         }
         Debug.Log("IT SPAWNED");
     }

@@ -274,7 +274,7 @@ public class PlayerController : MonoBehaviour
                         currentBalls.Clear();
                         getBall = false;
                         GridManager.Instance.StartCoroutine("CheckAndDestroyBalls");
-                        base.StopCoroutine("ShootBall");
+                        StopCoroutine("ShootBall");
                         yield return new WaitForFixedUpdate();
                     }
                 }
@@ -304,7 +304,7 @@ public class PlayerController : MonoBehaviour
                         Debug.Log("****************\t\t\t\t\t\tIT IS A ENDDED OFF WALL");
                         currentBalls.Clear();
                         GridManager.Instance.StartCoroutine("CheckAndDestroyBalls");
-                        base.StopCoroutine("ShootBall");
+                        StopCoroutine("ShootBall");
                         yield return new WaitForFixedUpdate();
                     }
                 }
@@ -316,10 +316,7 @@ public class PlayerController : MonoBehaviour
 
     Vector2 myNewXPos(int num)
     {
-        Vector2 temp;
-        temp = new Vector2(num, 0);
-
-        return temp;
+        return new Vector2(num, 0);
     }
 
     void GetBalls(int x, int y, int count)

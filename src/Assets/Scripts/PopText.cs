@@ -14,7 +14,7 @@ public class PopText : MonoBehaviour
 
     public void GetText(int point)
     {
-        txt.text = string.Empty + point;
+        txt.text = point.ToString();
         Destroy(gameObject, 10f);
     }
 }

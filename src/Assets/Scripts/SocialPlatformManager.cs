@@ -24,7 +24,7 @@ public class SocialPlatformManager : MonoBehaviour
         if (!created)
         {
 
-            UnityEngine.Object.DontDestroyOnLoad(gameObject);
+            DontDestroyOnLoad(gameObject);
             created = true;
         }
         else

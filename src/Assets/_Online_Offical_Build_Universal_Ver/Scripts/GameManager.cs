@@ -131,8 +131,6 @@ public class GameManager : MonoBehaviour
 
         while (!async.isDone)
         {
-            float progress = async.progress * 100;
-            int rount = Mathf.RoundToInt(progress);
 
             yield return true;
         }
@@ -267,7 +265,7 @@ public class GameManager : MonoBehaviour
         PlayerController.Instance.CheckAndSetArrow();
         Instance.TOPText.text = "TOP\n" + HighScore;
 
-        GameScoreText.Instance.txtObj.text = string.Empty + Score;
+        GameScoreText.Instance.txtObj.text = Score.ToString();
         PlayerController.Instance.SetPlayerStartInit();
 
         if (OnGameStart != null)
@@ -397,14 +395,14 @@ public class GameManager : MonoBehaviour
             {
                 t += Time.deltaTime * 0.5f;
                 float txtnum = Mathf.Lerp(0, Score, ac.Evaluate(t));
-                GameOverScore.text = string.Empty + txtnum.ToString("#");
+                GameOverScore.text = txtnum.ToString("#");
                 yield return null;
             }
         }
     }
 
-    public UnityEngine.UI.Button BGMContollBtn;
-    public UnityEngine.UI.Button SFXContollBtn;
+    public Button BGMContollBtn;
+    public Button SFXContollBtn;
     public Button Tutorial;
     public Sprite[] sfxsprite;
     public Sprite[] bgmsprite;

@@ -60,7 +60,7 @@ public class GameScoreText : MonoBehaviour
         {
             t += Time.deltaTime *7;
             txtObj.gameObject.transform.localScale  = Vector2.Lerp(new Vector2(1.5f,1.5f), Vector2.one, t);
-            txtObj.text = string.Empty + GameManager.Score;
+            txtObj.text = GameManager.Score.ToString();
             yield return null;
         }
 
