@@ -744,20 +744,20 @@ public class GridManager : MonoBehaviour
     }
     public int ReturnItemCountNum()
     {
-        int itemddddCount = 0;
+        int itemKind = 0;
         if (clusterCount == minItemSpawnCount)
         {
-            itemddddCount = 0;
+            itemKind = 0;
         }
         else if (clusterCount == (minItemSpawnCount + 1))
         {
-            itemddddCount = 1;
+            itemKind = 1;
         }
         else if (clusterCount >= (minItemSpawnCount + 2))
         {
-            itemddddCount = 2;
+            itemKind = 2;
         }
-        return itemddddCount;
+        return itemKind;
     }
     void SpawnItem(int x, int y, int Count, int type)
     {
@@ -815,14 +815,14 @@ public class GridManager : MonoBehaviour
         return _ballPrefabs[num];
     }
 
-    Transform returnItemBall(int count, int num)
+    Transform returnItemBall(int type, int Count)
     {
-        int tempnum = num;
+        int tempnum = Count;
         if (tempnum > 2)
         {
             tempnum = 2;
         }
-        return _ballitemList[tempnum].itemList[count].gameObject.transform;
+        return _ballitemList[tempnum].itemList[type].gameObject.transform;
     }
 
     public void PowerJelly()

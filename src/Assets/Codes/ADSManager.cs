@@ -23,7 +23,7 @@ public class ADSManager : MonoBehaviour
 	bool isEyeChangeVideo;
 	int wannaChangeEyeindex;
 
-	static ADSManager SQLiteInstance
+	static ADSManager ADSInstance
 	{
 		get
 		{

@@ -13,10 +13,10 @@ public class DancerBounce : MonoBehaviour
 
 	public void StartBounce ()
 	{
-		StartCoroutine (Check ());
+		StartCoroutine (Bounce ());
 	}
 
-	IEnumerator Check ()
+	IEnumerator Bounce ()
 	{
 		nowPos = transform.position;
 		spd = Random.Range (1f, 1.5f);

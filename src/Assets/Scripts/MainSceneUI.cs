@@ -37,7 +37,7 @@ public class MainSceneUI : MonoBehaviour
 
 
 
-    private static MainSceneUI gridInstance
+    private static MainSceneUI MainUIInstance
     {
         get { return Instance; }
     }

@@ -13,7 +13,7 @@ public class PlayerController : MonoBehaviour
     public bool getBall;
     int arrowCount;
     bool isSwipe;
-    bool itoverdliney;
+    bool isOverLine;
 
     public float ballShotSpd;
 
@@ -34,7 +34,7 @@ public class PlayerController : MonoBehaviour
     public Sprite[] chrBGS;
     public int Upcolor;
 
-    private static PlayerController gridInstance
+    private static PlayerController PlayerInstance
     {
         get { return Instance; }
     }
@@ -250,11 +250,11 @@ public class PlayerController : MonoBehaviour
                             if ((i - (j + 1)) >= 1)
                             {
                                 GridManager.grid[myLineNum, (i - (j + 1))] = currentBalls[j].transform;
-                                itoverdliney = false;
+                                isOverLine = false;
                             }
                             else // means over the line
                             {
-                                itoverdliney = true;
+                                isOverLine = true;
                                 GridManager.clusterCount++;
                                 GridManager.Instance.clusterballs.Add(currentBalls[j]);
                             }

@@ -24,7 +24,7 @@ public class GameScoreText : MonoBehaviour
 
     }
     
-    int[] yesyes = new int[3];
+    int[] comboParams = new int[3];
     public void GetScore(int Score)
     {
         StartCoroutine(GetScoreCorountine(Score));
@@ -37,11 +37,11 @@ public class GameScoreText : MonoBehaviour
     {
 
         StopCoroutine("FloatingComboText");
-        yesyes[0] = ComNum;
-        yesyes[1] = ComCount;
-        yesyes[2] = colorNum;
+        comboParams[0] = ComNum;
+        comboParams[1] = ComCount;
+        comboParams[2] = colorNum;
         comTxt.color = ColorReturn(colorNum);
-        StartCoroutine("FloatingComboText", yesyes);
+        StartCoroutine("FloatingComboText", comboParams);
     }
 
     public IEnumerator GetScoreCorountine(int Score)
@@ -66,7 +66,7 @@ public class GameScoreText : MonoBehaviour
 
     }
 
-    public IEnumerator FloatingComboText(int[] paramss)
+    public IEnumerator FloatingComboText(int[] combo)
     {
         comTxt.enabled = true; 
         float t = 0;
@@ -77,7 +77,7 @@ public class GameScoreText : MonoBehaviour
             t += Time.deltaTime *10;
 
             comTxt.gameObject.transform.localScale = Vector2.Lerp(new Vector2(1.5f, 1.5f), Vector2.one, t);
-            comTxt.text = string.Format("{0} Combo\nx\n{1} Jelly", paramss[0], paramss[1]);
+            comTxt.text = string.Format("{0} Combo\nx\n{1} Jelly", combo[0], combo[1]);
             yield return null;
         }
 
