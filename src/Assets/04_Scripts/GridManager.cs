@@ -17,7 +17,7 @@ public class GridManager : MonoBehaviour
 
     public List<GameObject> resetedObjList = new List<GameObject>();
     public List<GameObject> movedObjects = new List<GameObject>();
-    bool[] shouldResetLines = new bool[7];
+    bool[] shouldResetLines = new bool[gridWidth];
 
     public static int gridWidth = 7;
     public static int gridHeight = 15;
