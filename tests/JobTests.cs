@@ -7,9 +7,9 @@ using Xunit;
 
 public class JobTests : GameTest
 {
-    // J1: the database made on first run, the prefs read, Main without a saved game and Game with one.
+    // The database made on first run, the prefs read, Main without a saved game and Game with one.
     [Fact]
-    public void J1_StartUp()
+    public void StartUp()
     {
         string folder = Play.Launch();
         Assert.Equal("Main", Engine.sceneName);
@@ -36,9 +36,9 @@ public class JobTests : GameTest
         Assert.Single(Regex.Matches(Play.Printed(() => Play.Do("press RespawnYesBtn")), "RewardedVideoAdOpenedEvent"));
     }
 
-    // J2: the chosen character bouncing, dancers "1/20", FB or rate, JoinGameUI through the loading panel to Game.
+    // The chosen character bouncing, dancers "1/20", FB or rate, JoinGameUI through the loading panel to Game.
     [Fact]
-    public void J2_MainMenu()
+    public void MainMenu()
     {
         Play.Launch();
         Play.Do("press CrossSkipBtn");
@@ -58,9 +58,9 @@ public class JobTests : GameTest
         Assert.Equal("Game", Engine.sceneName);
     }
 
-    // J3: the character panel, a pick through the rewarded video, saved and worn in Game.
+    // The character panel, a pick through the rewarded video, saved and worn in Game.
     [Fact]
-    public void J3_ChangeCharacter()
+    public void ChangeCharacter()
     {
         Play.Launch();
         Play.Do("press CrossSkipBtn", "press ChangeCharacterUI");
@@ -78,9 +78,9 @@ public class JobTests : GameTest
         Assert.Equal("Background 3", PlayerController.Instance.BG.sprite.name);
     }
 
-    // J4: back from a game the rating panel shows; its button and FB-or-rate open their URLs; it closes.
+    // Back from a game the rating panel shows; its button and FB-or-rate open their URLs; it closes.
     [Fact]
-    public void J4_RatingAndLinks()
+    public void RatingAndLinks()
     {
         Play.NewGame();
         Play.Do("press PauseBtn", "press PauseToMainBtn");
@@ -97,9 +97,9 @@ public class JobTests : GameTest
         Assert.Equal(fb ? MainSceneUI.FBURL : MainSceneUI.ANDROIDURL, Application.openedURLs.Last());
     }
 
-    // J5: the post, the image once per launch, the store link, closing, and GetIn while the count is 0.
+    // The post, the image once per launch, the store link, closing, and GetIn while the count is 0.
     [Fact]
-    public void J5_CrossMarketing()
+    public void CrossMarketing()
     {
         int requests = Play.Server.RequestCount;
         Play.Launch();
@@ -125,9 +125,9 @@ public class JobTests : GameTest
         Assert.DoesNotContain("Cross Canvas", Play.Panels);
     }
 
-    // J6: five full lines of three colours, the tutorial on the first visit, TOP.
+    // Five full lines of three colours, the tutorial on the first visit, TOP.
     [Fact]
-    public void J6_NewGame()
+    public void NewGame()
     {
         Play.Launch();
         Play.Do("press CrossSkipBtn", "press JoinGameUI", "wait 3");
@@ -145,9 +145,9 @@ public class JobTests : GameTest
         Assert.True(GameManager.isPlaying);
     }
 
-    // J7: left/right, the held jellies moving along, the arrows of the free cells in the held colour.
+    // Left/right, the held jellies moving along, the arrows of the free cells in the held colour.
     [Fact]
-    public void J7_Move()
+    public void Move()
     {
         Play.NewGame();
         Assert.Equal(3, Play.Column);
@@ -172,9 +172,9 @@ public class JobTests : GameTest
         return ArrowManager.Instance.ArrowBody.Count(a => a.gameObject.activeSelf);
     }
 
-    // J8: the lowest run of one colour is taken, "x2", its cells freed.
+    // The lowest run of one colour is taken, "x2", its cells freed.
     [Fact]
-    public void J8_Grab()
+    public void Grab()
     {
         Play.NewGame();
         Play.Arrange("...R...", "...B...", "...Y...", "...Y...");
@@ -187,9 +187,9 @@ public class JobTests : GameTest
         Assert.Contains("JellyGet", AudioSource.played);
     }
 
-    // J9: a shot pops 3 (60), the column closes up and the moved jelly chains 3 more at x2 (120), with combo and sound.
+    // A shot pops 3 (60), the column closes up and the moved jelly chains 3 more at x2 (120), with combo and sound.
     [Fact]
-    public void J9_ShootAndPop()
+    public void ShootAndPop()
     {
         Play.NewGame();
         Play.Arrange("CP.C...", "CP.Y...", "YY.....", ".P.....");
@@ -204,9 +204,9 @@ public class JobTests : GameTest
         Assert.True(Play.At(1, 12) == null && Play.At(1, 13) != null);
     }
 
-    // J10: a group of 6 leaves a vertical-line item; popping it clears its column.
+    // A group of 6 leaves a vertical-line item; popping it clears its column.
     [Fact]
-    public void J10_ItemJellies()
+    public void ItemJellies()
     {
         Play.NewGame();
         Play.Arrange("CCCCCCC", ".YYYYYY", "...P...", "...Y...", "...Y...");
@@ -222,9 +222,9 @@ public class JobTests : GameTest
         Assert.Equal(new[] { 13 }, Enumerable.Range(1, 13).Where(y => Play.At(5, y) != null));
     }
 
-    // J11: a new line after a turn; past line 1 the respawn panel, then game over with BEST, the count, the high score kept.
+    // A new line after a turn; past line 1 the respawn panel, then game over with BEST, the count, the high score kept.
     [Fact]
-    public void J11_NewLineAndGameOver()
+    public void NewLineAndGameOver()
     {
         string folder = Play.NewGame();
         Play.Arrange(Play.Checker(2));
@@ -250,9 +250,9 @@ public class JobTests : GameTest
         Assert.Equal("TOP\n1230", GameManager.Instance.TOPText.text);
     }
 
-    // J12: RespawnYesBtn plays the video; the lowest rows go, a same-colour item comes in, play goes on.
+    // RespawnYesBtn plays the video; the lowest rows go, a same-colour item comes in, play goes on.
     [Fact]
-    public void J12_RespawnByVideo()
+    public void RespawnByVideo()
     {
         Play.NewGame();
         Play.PlayOut();
@@ -267,9 +267,9 @@ public class JobTests : GameTest
         Assert.True(GameManager.isPlaying);
     }
 
-    // J13: 330 points light emblems 0 and 1 with bubble, particle, sound and achievement; kept, they light the Main dancers.
+    // 330 points light emblems 0 and 1 with bubble, particle, sound and achievement; kept, they light the Main dancers.
     [Fact]
-    public void J13_Emblems()
+    public void Emblems()
     {
         Play.NewGame();
         Play.Arrange("CCCPCCC", ".YYYYYY", "...P...", "...P...");
@@ -290,9 +290,9 @@ public class JobTests : GameTest
         Assert.False(MainSceneUI.Instance.mainDancers[2].enabled);
     }
 
-    // J14: the board (a horizontal item too), score and emblems saved after a turn come back on the next launch; the item still clears its row.
+    // The board (a horizontal item too), score and emblems saved after a turn come back on the next launch; the item still clears its row.
     [Fact]
-    public void J14_SaveAndResume()
+    public void SaveAndResume()
     {
         string folder = Play.NewGame();
         Play.Arrange("CCCCCCC", ".YYYYYC", "...P.YY", "...Y...", "...Y...");
@@ -312,9 +312,9 @@ public class JobTests : GameTest
         Assert.All(row, b => Assert.True(b == null));
     }
 
-    // J15: pause and resume, the BGM and SFX toggles with their icons kept across launches, credits and tutorial.
+    // Pause and resume, the BGM and SFX toggles with their icons kept across launches, credits and tutorial.
     [Fact]
-    public void J15_PauseAndSettings()
+    public void PauseAndSettings()
     {
         string folder = Play.NewGame();
         Play.Do("press PauseBtn");
@@ -340,9 +340,9 @@ public class JobTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("sfx"));
     }
 
-    // J16: PauseToMain clears the saved game; replay from game over starts afresh; HomeBtn goes to Main.
+    // PauseToMain clears the saved game; replay from game over starts afresh; HomeBtn goes to Main.
     [Fact]
-    public void J16_LeaveAGame()
+    public void LeaveAGame()
     {
         Play.NewGame();
         Play.Turn(3, 3);
@@ -364,9 +364,9 @@ public class JobTests : GameTest
         Assert.Equal(0, Play.Saved.ihavesaveddata);
     }
 
-    // J17: Escape toggles the quit panel in Main and Game; QuitYesBtn mid-game saves and quits, stopping analytics.
+    // Escape toggles the quit panel in Main and Game; QuitYesBtn mid-game saves and quits, stopping analytics.
     [Fact]
-    public void J17_Quit()
+    public void Quit()
     {
         string folder = Play.Launch();
         Play.Do("press CrossSkipBtn", "escape");
@@ -388,9 +388,9 @@ public class JobTests : GameTest
         Assert.Equal("Game", Engine.sceneName);
     }
 
-    // J18: sign-in at each start (the process's second launch here); the game over's AchivementBtn and RankingBtn show achievements and leaderboard.
+    // Sign-in at each start (the process's second launch here); the game over's AchivementBtn and RankingBtn show achievements and leaderboard.
     [Fact]
-    public void J18_PlayGames()
+    public void PlayGames()
     {
         Play.Launch();
         string log = Play.Printed(() =>
@@ -405,9 +405,9 @@ public class JobTests : GameTest
         Assert.Contains("[PlayGames] ShowLeaderboardUI YOUR_LEADERBOARD_ID", log);
     }
 
-    // J19: interstitial and rewarded video set up at start, analytics session, app pause passed on, the interstitial at the 4th game over.
+    // Interstitial and rewarded video set up at start, analytics session, app pause passed on, the interstitial at the 4th game over.
     [Fact]
-    public void J19_AdsAndAnalytics()
+    public void AdsAndAnalytics()
     {
         string start = Play.Printed(() => Play.NewGame());
         Assert.Contains("[Analytics] StartSession", start);
@@ -428,9 +428,9 @@ public class JobTests : GameTest
         Assert.Contains("[Analytics] StopSession", Play.Printed(Engine.Quit));
     }
 
-    // J20: pop particles despawned after deadTime, dancers bouncing, PowerJelly, PopText going after 10 s.
+    // Pop particles despawned after deadTime, dancers bouncing, PowerJelly, PopText going after 10 s.
     [Fact]
-    public void J20_Effects()
+    public void Effects()
     {
         Play.Launch();
         Play.Do("press CrossSkipBtn");
@@ -458,9 +458,9 @@ public class JobTests : GameTest
         Assert.Null(GameObject.Find("Pop Text"));
     }
 
-    // J21: effects play while SFX is on and not when off; the music plays while BGM is on.
+    // Effects play while SFX is on and not when off; the music plays while BGM is on.
     [Fact]
-    public void J21_Sound()
+    public void Sound()
     {
         Play.NewGame();
         Assert.Contains("BGM", AudioSource.played);
