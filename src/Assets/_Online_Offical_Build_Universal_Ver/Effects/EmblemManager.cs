@@ -56,11 +56,6 @@ public class EmblemManager : MonoBehaviour
 
     }
 
-    bool returnbool(int num)
-    {
-        if (num == 0) { return false; }
-        return true;
-    }
     
 
 
