@@ -113,7 +113,10 @@ public static class Host
                 Input.PressKey(KeyCode.Escape);
                 break;
             case "wait":
-                seconds = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
+                if (!float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                {
+                    return false;
+                }
                 break;
             case "pause":
                 Engine.Broadcast("OnApplicationPause", true);
