@@ -22,6 +22,7 @@ public class JobTests : GameTest
         Play.Turn(3, 3);
         Play.Launch(folder);
         Assert.Equal("Game", Engine.sceneName);
+        Assert.False(Host.Do("wait soon"));
         Assert.Equal(1, DBManager.data[0].ihavesaveddata);
         Assert.False(GameManager.FirstVisit);
         // The Loading scene loaded once more: one of each lasting manager stays, and a video is heard once.
@@ -187,13 +188,20 @@ public class JobTests : GameTest
         Assert.Contains("JellyGet", AudioSource.played);
     }
 
-    // A shot pops 3 (60), the column closes up and the moved jelly chains 3 more at x2 (120), with combo and sound.
+    // A shot pops 3 (60), the column closes up and the moved jelly chains 3 more at x2 (120), with combo and sound;
+    // the count goes with the last jelly shot; a combo in the last one's fade-out stays shown.
     [Fact]
     public void ShootAndPop()
     {
         Play.NewGame();
-        Play.Arrange("CP.C...", "CP.Y...", "YY.....", ".P.....");
-        Play.Turn(3, 0);
+        Play.Arrange("CP.CR.G", "CP.YB.B", "YY..B..", ".P.....");
+        Play.MoveTo(3);
+        Play.Do("shoot");
+        Play.MoveTo(0);
+        Assert.True(Host.Press("ShootBtn"));
+        Host.Run(0.2f);
+        Assert.Equal("", PlayerController.Instance.currentBallsTxt.text);
+        Play.EndTurn();
         Assert.Equal(180, GameManager.Score);
         Assert.Equal("180", GameScoreText.Instance.txtObj.text);
         Assert.Equal("TOP\n180", GameManager.Instance.TOPText.text);
@@ -202,6 +210,12 @@ public class JobTests : GameTest
         Assert.Equal(Ball.myType.type6, Play.At(0, 12).mytype);
         Assert.True(Play.At(0, 10) == null);
         Assert.True(Play.At(1, 12) == null && Play.At(1, 13) != null);
+        Assert.True(Host.Press("LeftBtn") && Host.Press("ShootBtn"));
+        Play.EndTurn();
+        Assert.True(Host.Press("LeftBtn") && Host.Press("LeftBtn") && Host.Press("ShootBtn"));
+        Play.EndTurn();
+        Assert.Equal(240, GameManager.Score);
+        Assert.Equal(1f, GameScoreText.Instance.comTxt.color.a);
     }
 
     // A group of 6 leaves a vertical-line item; popping it clears its column.
@@ -277,7 +291,7 @@ public class JobTests : GameTest
         string log = Play.Printed(() => Play.Turn(6, 0));
         Assert.Equal(330, GameManager.Score);
         Assert.Equal(new[] { true, true, false }, EmblemManager.levelperAmblem.Take(3));
-        Assert.NotEqual(Color.black, EmblemManager.Instance.Emblems[1].color);
+        Assert.Equal(new Color(1f, 1f, 1f, 222f / 255f), EmblemManager.Instance.Emblems[1].color);
         Assert.Equal(Color.black, EmblemManager.Instance.Emblems[2].color);
         Assert.True(EmblemManager.Instance.SpeakObjs[1].gameObject.activeSelf);
         Assert.False(EmblemManager.Instance.SpeakObjs[0].gameObject.activeSelf);
@@ -396,13 +410,14 @@ public class JobTests : GameTest
         string log = Play.Printed(() =>
         {
             Play.NewGame();
+            Play.Do("press RankingBtn");
             Play.PlayOut();
             Play.Do("press RespawnNoBtn", "press AchivementBtn", "press RankingBtn");
         });
         Assert.True(Social.localUser.authenticated);
         Assert.Contains("[PlayGames] Authenticate", log);
         Assert.Contains("[PlayGames] ShowAchievementsUI", log);
-        Assert.Contains("[PlayGames] ShowLeaderboardUI YOUR_LEADERBOARD_ID", log);
+        Assert.Equal(2, Regex.Matches(log, "ShowLeaderboardUI YOUR_LEADERBOARD_ID").Count);
     }
 
     // Interstitial and rewarded video set up at start, analytics session, app pause passed on, the interstitial at the 4th game over.

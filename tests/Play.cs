@@ -101,6 +101,15 @@ public static class Play
         Do("shoot", "wait 2");
     }
 
+    /// <summary>Runs frames until the turn under way has ended.</summary>
+    public static void EndTurn()
+    {
+        for (int i = 0; i < 500 && GameManager.isWating; i++)
+        {
+            Host.Run(0.02f);
+        }
+    }
+
     /// <summary>The saved row of the database.</summary>
     public static datas Saved
     {

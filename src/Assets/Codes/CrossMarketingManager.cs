@@ -105,6 +105,7 @@ public class CrossMarketingManager : MonoBehaviour
 		} else {
 			Debug.Log ("WWW Error: " + www.error);
 		}
+		www.Dispose ();
 
 
 	}

@@ -259,7 +259,7 @@ public class PlayerController : MonoBehaviour
                                 GridManager.Instance.clusterballs.Add(currentBalls[j]);
                             }
 
-                            if (currentBalls.Count > 0)
+                            if (num > 0)
                             {
                                 currentBallsTxt.text = "x" + num;
                             }
@@ -288,7 +288,7 @@ public class PlayerController : MonoBehaviour
                             ShootBalls(j, myLineNum, (GridManager.gridHeight - 1) - (j + 1), false);
                             currentBalls[j].SetLayer();
                             GridManager.grid[myLineNum, (GridManager.gridHeight - 1) - (j + 1)] = currentBalls[j].transform;
-                            if (currentBalls.Count > 0)
+                            if (num > 0)
                             {
                                 currentBallsTxt.text = "x" + num;
                             }

@@ -14,7 +14,7 @@ public class SocialPlatformManager : MonoBehaviour
     private static bool created = false;
 
     public const string IOSLeaderBoard = "DJJelly_highscore";
-    string AndroidLeaderBoard;
+    string AndroidLeaderBoard = "YOUR_LEADERBOARD_ID";
 
     public string[] AndoridAchivementEmblem = new string[19];
     public string[] IOSAchivementEmblem = new string[19] { "score_1", "score_2", "score_3", "score_4", "score_5", "score_6", "score_7", "score_8", "score_9", "score_10", "score_11", "score_12", "score_13", "score_14", "score_15", "score_16", "score_17", "score_18", "score_19" };

@@ -25,7 +25,7 @@ public class EmblemManager : MonoBehaviour
 
     int currentLevel;
 
-    Color idleColor = new Color (255,255,255,222);
+    Color idleColor = new Color (1f, 1f, 1f, 222f / 255f);
 
     void Awake()
     {

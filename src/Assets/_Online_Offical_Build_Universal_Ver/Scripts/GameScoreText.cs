@@ -37,6 +37,7 @@ public class GameScoreText : MonoBehaviour
     {
 
         StopCoroutine("FloatingComboText");
+        StopCoroutine("SetOffComTxtCoroutine");
         comboParams[0] = ComNum;
         comboParams[1] = ComCount;
         comboParams[2] = colorNum;
@@ -88,7 +89,7 @@ public class GameScoreText : MonoBehaviour
 
     public void SetOffComTxt()
     {
-        StartCoroutine(SetOffComTxtCoroutine());
+        StartCoroutine("SetOffComTxtCoroutine");
     }
 
     public IEnumerator SetOffComTxtCoroutine()
